@@ -34,12 +34,12 @@ public class DataController : MonoBehaviour
         {
             DataController.Instance = this;
         }
-        // In a debug build with debug ticked, the project's data.txt overwrites the persistent
-        // "/data.txt" before loading. This path ignores filenameSuffix.
+        // In a debug build with debug ticked, the project's data.txt overwrites the persistent save
+        // of this filenameSuffix before loading.
         if (Debug.isDebugBuild && debug)
         {
             string dataAsJson = System.IO.File.ReadAllText(Application.dataPath + saveFilePath);
-            System.IO.File.WriteAllText(Application.persistentDataPath + "/data.txt", dataAsJson);
+            System.IO.File.WriteAllText(Application.persistentDataPath + GetSavePath(), dataAsJson);
         }
         // When VoodooTest exists, no file is read or written and loading counts as done at once.
         if(VoodooTest.Instance != null)
@@ -116,13 +116,15 @@ public class DataController : MonoBehaviour
     {
         data = EncryptionHelper.Encrypt(data);
         firstLauch = false;
+        // From now on the save on this device is encrypted, also on a device that never had a save.
+        PlayerPrefs.SetInt(FirstLaunchKey, 0);
         return data;
     }
 
     string Decrypt(string data)
     {
         // On a device without the PlayerPrefs key, the file is returned as plain JSON. The key is
-        // set at once, and Encypt clears firstLauch, so later reads decrypt.
+        // set at once, and Encypt clears firstLauch and sets it, so later reads decrypt.
         if (!PlayerPrefs.HasKey(FirstLaunchKey))
         {
             firstLauch = true;

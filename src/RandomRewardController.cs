@@ -197,9 +197,8 @@ public class RandomRewardController : MonoBehaviour
     /// </summary>
     int GetCarLevel()
     {
-        // The division is between ints, so it floors before CeilToInt runs. For example, 9 - 4 = 5
-        // gives 2.
-        int addCarLevel = Mathf.CeilToInt((GameController.Instance.GetHighestCarLevel() - 4)/2);
+        // The division is a float one, so CeilToInt rounds up. For example, 9 - 4 = 5 gives 3.
+        int addCarLevel = Mathf.CeilToInt((GameController.Instance.GetHighestCarLevel() - 4)/2f);
         int minSpawnLevel = 0;
         int maxSpawnLevel = 0;
 

@@ -114,9 +114,9 @@ public class ShopPopupController : MonoBehaviour
                     rows[currentRow].transform.GetChild(3).GetComponentInChildren<TextMeshProUGUI>().text = "FREE!";
                 }
                 
-                // The price here is scaled by the discount counter of row i, while the button
-                // belongs to row currentRow.
-                if (GameController.Instance.CurrCurrency + GameController.Instance.CurrencyToAdd < GameController.Instance.GetShopCarPrice(currentRow) * Mathf.Clamp((1f-GameController.Instance.carDiscountCounter[i]*0.1f),0.9f,1f))
+                // The price here is scaled by the discount counter of row currentRow, as the row
+                // shows it.
+                if (GameController.Instance.CurrCurrency + GameController.Instance.CurrencyToAdd < GameController.Instance.GetShopCarPrice(currentRow) * Mathf.Clamp((1f-GameController.Instance.carDiscountCounter[currentRow]*0.1f),0.9f,1f))
                 {                 
                     rows[currentRow].GetComponentInChildren<Button>().interactable = false;
                 }

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using I2.Loc;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.SocialPlatforms;
 using Random = UnityEngine.Random;
-using Language = I2.Loc.Language_Unity;
 
 namespace DailyChallenges
 {
