@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
 using Alrenix.ComboPool.Ads;
 using DailyChallenges;
 using UnityEngine;
@@ -10,8 +12,8 @@ using Xunit;
 
 /// <summary>
 /// Each test runs the game as a new process would: its own save folder, nothing bought, ads watched
-/// through, and DailyChallengeManager's static state made anew by running its static initializer
-/// again (NewProcess). Dispose quits the game, which unloads every object.
+/// through, and DailyChallengeManager's static state made anew: its fields cleared and its static
+/// initializer run again (NewProcess). Dispose quits the game, which unloads every object.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -34,7 +36,16 @@ public abstract class GameTest : IDisposable
     protected static void NewProcess(string cohorts)
     {
         Environment.SetEnvironmentVariable("VOODOO_COHORTS", cohorts);
-        typeof(DailyChallengeManager).TypeInitializer.Invoke(null, null);
+        foreach (FieldInfo field in typeof(DailyChallengeManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => !f.IsLiteral))
+        {
+            field.SetValue(null, null);
+        }
+        // TypeInitializer.Invoke does not run an initializer twice; a call from emitted code does.
+        var rerun = new DynamicMethod("RerunTypeInitializer", null, Type.EmptyTypes, typeof(DailyChallengeManager).Module, true);
+        ILGenerator il = rerun.GetILGenerator();
+        il.Emit(OpCodes.Call, typeof(DailyChallengeManager).TypeInitializer);
+        il.Emit(OpCodes.Ret);
+        rerun.Invoke(null, null);
     }
 
     /// <summary>
