@@ -53,7 +53,5 @@ namespace Alrenix.CarMerger
         public override bool Equals(object obj) => obj is Value other && other.amount == amount;
 
         public override int GetHashCode() => amount.GetHashCode();
-
-        public override string ToString() => amount.ToString(CultureInfo.InvariantCulture);
     }
 }

@@ -6,9 +6,7 @@ namespace Sirenix.OdinInspector
 {
     public enum ButtonSizes
     {
-        Small,
-        Medium,
-        Large
+        Small
     }
 
     public class FoldoutGroupAttribute : Attribute
