@@ -83,7 +83,7 @@ public class SaveTests : GameTest
         scene.game.CurrCurrency = 1000;
         scene.game.LifetimeEarnings = 10;
         scene.data.Save();
-        DateTime saveTime = scene.game.PrevTime = DateTime.FromBinary(JsonUtility.FromJson<GameData>(EncryptionHelper.Decrypt(File.ReadAllText(saveFolder + "/data.txt"))).saveTime);
+        DateTime saveTime = DateTime.FromBinary(JsonUtility.FromJson<GameData>(EncryptionHelper.Decrypt(File.ReadAllText(saveFolder + "/data.txt"))).saveTime);
         scene.game.PrevTime = saveTime.AddDays(-3);
         scene.game.CurrCurrency = 5;
         scene.data.LoadOnlyTime();
