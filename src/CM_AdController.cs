@@ -22,7 +22,7 @@ public class CM_AdController : MonoBehaviour
     }
     private bool justShownAd;
     [Header("Shop Interstitial")]
-    private float shopInterstitialCooldown;
+    [SerializeField] private float shopInterstitialCooldown = 60f;
     private float currShopInterstitialCooldown;
     public bool CanShowShopInterstitial
     {
@@ -64,7 +64,7 @@ public class CM_AdController : MonoBehaviour
     private bool canUseHypermode = true;
     public bool CanUseHyperMode { get { return canUseHypermode; } }
 
-    public float HypermodeTimeLeft { get { return hypermodeDuration - currHypermodeDuration; } }
+    public float HypermodeTimeLeft { get { return currHypermodeDuration; } }
 
     [Header("Free car settings")]
     [SerializeField] private float freeCarCooldown = 900f;
@@ -286,8 +286,8 @@ public class CM_AdController : MonoBehaviour
         if (!canUseHypermode)
             return false;
         withHypermodeAnimation = true;
-        Ad.Instance.ShowRewardAd(CompletedHypermodeVideo);
         callbackFunction = _function;
+        Ad.Instance.ShowRewardAd(CompletedHypermodeVideo);
         justShownAd = true;
         return hypermodeSuccess;
     }
@@ -421,8 +421,8 @@ public class CM_AdController : MonoBehaviour
         }
         justShownAd = true;
         callbackFunction = _function;
-        Ad.Instance.ShowRewardAd(CompletedFreeCarVideo);
         carLevel = _carLevel;
+        Ad.Instance.ShowRewardAd(CompletedFreeCarVideo);
     }
 
     public void CompletedFreeCarVideo(bool _success)

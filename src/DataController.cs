@@ -102,12 +102,11 @@ public class DataController : MonoBehaviour
                 data.LoadAllData();
             }
         }
-        catch (IOException ex)
+        // A corrupt save (bad base64 or ciphertext) is caught too, so loading still finishes.
+        catch (Exception ex) when (ex is IOException || ex is FormatException || ex is System.Security.Cryptography.CryptographicException)
         {
             Debug.LogError("Error loading save file!:" + ex);
         }
-        // Only IOException is caught. A decryption or JSON error propagates and leaves doneLoading
-        // false.
         doneLoading = true;
 
     }

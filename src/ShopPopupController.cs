@@ -298,6 +298,7 @@ public class ShopPopupController : MonoBehaviour
         {
             shopNotificationDisabler.StopTween();
         }
+        watchedAd = false;
         
         bgAnim.DOPlayBackwardsAllById("Shop");
         if (currencyUpdateRoutine != null)

@@ -72,6 +72,9 @@ public class AdTests : GameTest
         Assert.Equal(2, Ad.Instance.interstitialsShown);
         Frames(1);
         scene.ads.ShowShopInterstitial();
+        Assert.Equal(2, Ad.Instance.interstitialsShown);
+        Seconds(60.1f);
+        scene.ads.ShowShopInterstitial();
         Assert.Equal(3, Ad.Instance.interstitialsShown);
     }
 
@@ -97,6 +100,7 @@ public class AdTests : GameTest
         Frames(1);
         scene.ads.ExtendHypermode(60);
         Assert.InRange(scene.ads.currHypermodeDuration, 79.9f, 80f);
+        Assert.Equal(scene.ads.currHypermodeDuration, scene.ads.HypermodeTimeLeft);
         Assert.Equal(2f, scene.game.HypermodeTimescale);
     }
 

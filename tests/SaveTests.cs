@@ -40,7 +40,7 @@ public class SaveTests : GameTest
     }
 
     [Fact]
-    public void FirstLaunchReadsPlainJsonAndAnEmptyFileKeepsTheScene()
+    public void FirstLaunchReadsPlainJsonAndAnEmptyOrCorruptFileKeepsTheScene()
     {
         File.WriteAllText(saveFolder + "/data.txt", PlainSave(777));
         StartMain();
@@ -51,6 +51,11 @@ public class SaveTests : GameTest
         StartMain();
         Assert.True(scene.data.DoneLoading);
         Assert.True(scene.game.CurrCurrency == (Value)500);
+        Engine.Quit();
+
+        File.WriteAllText(saveFolder + "/data.txt", "not base64!");
+        StartMain();
+        Assert.True(scene.data.DoneLoading);
     }
 
     [Fact]

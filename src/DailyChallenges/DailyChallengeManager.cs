@@ -269,8 +269,8 @@ namespace DailyChallenges
 			}
 
             // Compares calendar days from the stored reset date, so rerolls refill once after
-            // local midnight, not 24 hours after the last reset.
-            if ((UnbiasedTime.Instance.Now().Date - challengeSaveData.GetPreviousRerollTime()).Days > 0)
+            // local midnight, not 24 hours after the last reset. Only when rerolls are active.
+            if (challengeSaveData.reRollsActive && (UnbiasedTime.Instance.Now().Date - challengeSaveData.GetPreviousRerollTime()).Days > 0)
             {
 				ResetRerolls();
             }
