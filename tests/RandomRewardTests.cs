@@ -31,9 +31,13 @@ public class RandomRewardTests : GameTest
         Seconds(1);
         Assert.True(crate.transform.position.y < 1);
 
-        Frames(91, 1f);
-        bool goldTruck = Resources.FindObjectsOfTypeAll(typeof(GameObject)).Cast<GameObject>().Any(o => o.name == "GoldTruck" && o.scene.name == "Main");
-        Assert.True(goldTruck ^ ParkedCars() == 4);
+        // The first reward comes within 91 s; a second may follow it, so the frames stop at the first.
+        bool GoldTruck() => Resources.FindObjectsOfTypeAll(typeof(GameObject)).Cast<GameObject>().Any(o => o.name == "GoldTruck" && o.scene.name == "Main");
+        for (int second = 0; second < 91 && !GoldTruck() && ParkedCars() == 3; second++)
+        {
+            Frames(1, 1f);
+        }
+        Assert.True(GoldTruck() ^ ParkedCars() == 4);
     }
 
     [Fact]
