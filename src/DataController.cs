@@ -102,8 +102,8 @@ public class DataController : MonoBehaviour
                 data.LoadAllData();
             }
         }
-        // A corrupt save (bad base64 or ciphertext) is caught too, so loading still finishes.
-        catch (Exception ex) when (ex is IOException || ex is FormatException || ex is System.Security.Cryptography.CryptographicException)
+        // A corrupt save (bad base64, ciphertext or JSON) is caught too, so loading still finishes.
+        catch (Exception ex) when (ex is IOException || ex is FormatException || ex is System.Security.Cryptography.CryptographicException || ex is ArgumentException)
         {
             Debug.LogError("Error loading save file!:" + ex);
         }

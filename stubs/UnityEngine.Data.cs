@@ -23,7 +23,20 @@ namespace UnityEngine
             return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
         }
 
-        public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, settings);
+        /// <summary>
+        /// Malformed JSON throws an ArgumentException, as in Unity.
+        /// </summary>
+        public static T FromJson<T>(string json)
+        {
+            try
+            {
+                return JsonConvert.DeserializeObject<T>(json, settings);
+            }
+            catch (JsonException e)
+            {
+                throw new ArgumentException("JSON parse error: " + e.Message, e);
+            }
+        }
 
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {

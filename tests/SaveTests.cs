@@ -56,6 +56,11 @@ public class SaveTests : GameTest
         File.WriteAllText(saveFolder + "/data.txt", "not base64!");
         StartMain();
         Assert.True(scene.data.DoneLoading);
+        Engine.Quit();
+
+        File.WriteAllText(saveFolder + "/data.txt", EncryptionHelper.Encrypt("{\"currCurrency\":"));
+        StartMain();
+        Assert.True(scene.data.DoneLoading);
     }
 
     [Fact]
