@@ -19,7 +19,7 @@ public class DataController : MonoBehaviour
     GameData data;
 
     bool doneLoading;
-    bool firstLauch;
+    bool firstLaunch;
     [SerializeField] string filePath = "/";
     public string filenameSuffix = string.Empty;
     string saveFilePath = "/data.txt";
@@ -63,7 +63,7 @@ public class DataController : MonoBehaviour
 
         data.SetAllData();
         string dataAsJson = JsonUtility.ToJson(data, true);
-        dataAsJson = Encypt(dataAsJson);
+        dataAsJson = Encrypt(dataAsJson);
 
         try
         {
@@ -95,7 +95,7 @@ public class DataController : MonoBehaviour
                 // finishes with default data.
                 if (dataAsJson == string.Empty || dataAsJson == null)
                 {
-                    throw new IOException("Loaded safe file is empty.");
+                    throw new IOException("Loaded save file is empty.");
                 }
                 dataAsJson = Decrypt(dataAsJson);
                 data = JsonUtility.FromJson<GameData>(dataAsJson);
@@ -111,10 +111,10 @@ public class DataController : MonoBehaviour
 
     }
 
-    string Encypt(string data)
+    string Encrypt(string data)
     {
         data = EncryptionHelper.Encrypt(data);
-        firstLauch = false;
+        firstLaunch = false;
         // From now on the save on this device is encrypted, also on a device that never had a save.
         PlayerPrefs.SetInt(FirstLaunchKey, 0);
         return data;
@@ -123,13 +123,13 @@ public class DataController : MonoBehaviour
     string Decrypt(string data)
     {
         // On a device without the PlayerPrefs key, the file is returned as plain JSON. The key is
-        // set at once, and Encypt clears firstLauch and sets it, so later reads decrypt.
+        // set at once, and Encrypt clears firstLaunch and sets it, so later reads decrypt.
         if (!PlayerPrefs.HasKey(FirstLaunchKey))
         {
-            firstLauch = true;
+            firstLaunch = true;
         }
         PlayerPrefs.SetInt(FirstLaunchKey, 0);
-        if (!firstLauch)
+        if (!firstLaunch)
         {
             data = EncryptionHelper.Decrypt(data);
         }
@@ -147,11 +147,11 @@ public class DataController : MonoBehaviour
         if (VoodooTest.Instance != null)
             return;
 
-        // With the key marked here, Decrypt below sees it present, but firstLauch stays true, so a
+        // With the key marked here, Decrypt below sees it present, but firstLaunch stays true, so a
         // first-launch file is still read as plain text.
         if (!PlayerPrefs.HasKey(FirstLaunchKey))
         {
-            firstLauch = true;
+            firstLaunch = true;
         }
         PlayerPrefs.SetInt(FirstLaunchKey, 0);
         if (System.IO.File.Exists(Application.persistentDataPath + GetSavePath()))

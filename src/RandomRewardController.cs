@@ -47,7 +47,7 @@ public class RandomRewardController : MonoBehaviour
         // Offline crates apply only after the tutorial and only for the PrestigeMode cohort.
         if (GameController.Instance.WatchedTutorial == 1 && VoodooSauce.IsPlayerPartOfCohort("PrestigeMode"))
         {
-            CalculateOfflineCreateDrops(GameController.Instance.PrevTime);
+            CalculateOfflineCrateDrops(GameController.Instance.PrevTime);
         }
     }
 
@@ -55,7 +55,7 @@ public class RandomRewardController : MonoBehaviour
     /// Spawns one crate per crateSpawnFrequency minutes since prevTime. It stops at the first full
     /// parking grid. For example, 95 minutes at a frequency of 30 gives 3 crates.
     /// </summary>
-    public void CalculateOfflineCreateDrops(DateTime prevTime)
+    public void CalculateOfflineCrateDrops(DateTime prevTime)
     {
         // A frequency of zero disables offline drops and avoids dividing by zero.
         if (crateSpawnFrequency == 0)

@@ -139,7 +139,7 @@ namespace DailyChallenges
 
 		public int ChallengeResetTime => challengeResetTime;
 
-		public bool DailyRerollsAvailbe => rerollAvailable;
+		public bool DailyRerollsAvailable => rerollAvailable;
 
 		public int RerollsPerDay => dailyRerolls;
 

@@ -502,12 +502,12 @@ namespace DailyChallenges
 
 				if (tempChallenges[i].hasUnlockConditions)
 				{
-					bool fullFilled = true;
+					bool fulfilled = true;
 					// Conditions are ANDed; the break stops evaluating once one fails, avoiding
 					// lookups of custom values no longer needed.
 					foreach (var condition in tempChallenges[i].unlockConditions)
 					{
-						if (!fullFilled)
+						if (!fulfilled)
 						{
 							break;
 						}
@@ -520,7 +520,7 @@ namespace DailyChallenges
 								// values such as levels.
 								if (valueToCheck != condition.conditionValue)
 								{
-									fullFilled = false;
+									fulfilled = false;
 								}
 								break;
 							case ChallengeData.ConditionType.GreaterThan:
@@ -528,19 +528,19 @@ namespace DailyChallenges
 								// satisfy GreaterThan 5.
 								if (valueToCheck <= condition.conditionValue)
 								{
-									fullFilled = false;
+									fulfilled = false;
 								}
 								break;
 							case ChallengeData.ConditionType.LesserThan:
 								if (valueToCheck >= condition.conditionValue)
 								{
-									fullFilled = false;
+									fulfilled = false;
 								}
 								break;
 						}
 					}
 
-					if (fullFilled)
+					if (fulfilled)
 					{
 						return tempChallenges[i];
 					}
@@ -590,7 +590,7 @@ namespace DailyChallenges
                 challengeSaveData.currentReward = ChallengeData.Instance.mainRewards[challengeSaveData.mainRewardIndex];
             }
 
-			challengeSaveData.reRollsActive = ChallengeData.Instance.DailyRerollsAvailbe;
+			challengeSaveData.reRollsActive = ChallengeData.Instance.DailyRerollsAvailable;
 			
 			if (challengeSaveData.reRollsActive)
 			{
