@@ -109,7 +109,6 @@ public class CM_AdController : MonoBehaviour
     public bool debugHypermode;
     public bool withHypermodeAnimation;
 
-    // Start is called before the first frame update
     void Awake()
     {
         // Only the first instance registers. Later instances still run Update but cannot be
@@ -271,7 +270,7 @@ public class CM_AdController : MonoBehaviour
             GameController.Instance.LifetimeEarnings += earnings;
             callbackFunction();
         }
-        else if (!_success)
+        else
         {
             // On failure both flags clear at once, so other ads are not held back by an unwatched
             // video.
@@ -370,7 +369,7 @@ public class CM_AdController : MonoBehaviour
             GameController.Instance.hypermodeButtonImg.GetComponent<Button>().interactable = false;
             GameController.Instance.hypermodeTimeRemainingParent.gameObject.SetActive(true);
         }
-        else if (!_success)
+        else
         {
             // Reverts to normal speed and clears both ad flags, so a failed video blocks nothing.
             GameController.Instance.HypermodeTimescale = 1f;
@@ -391,7 +390,7 @@ public class CM_AdController : MonoBehaviour
         int seconds = Mathf.FloorToInt(currHypermodeDuration - (minutes * 60));
 
         string niceTime = string.Format("{0:0}:{1:00}", minutes, seconds);
-        GameController.Instance.hypermodeTimeRemaining.text = niceTime + string.Empty;
+        GameController.Instance.hypermodeTimeRemaining.text = niceTime;
         // The label is written before the decrement. At zero or below, normal speed (timescale 1,
         // trail 0.05) returns and the button is re-enabled.
         if (currHypermodeDuration > 0)

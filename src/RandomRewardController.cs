@@ -143,7 +143,7 @@ public class RandomRewardController : MonoBehaviour
                     case 2: SpawnFlyingObject(); return;
                 }
             }
-            else if (!possibleReward[randReward])
+            else
             {
                 randReward++;
             }

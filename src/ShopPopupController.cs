@@ -86,13 +86,13 @@ public class ShopPopupController : MonoBehaviour
 
         for (int i = 0; i < rows.Length; i++)
         {
-            rows[i].transform.GetChild(0).GetComponent<UnityEngine.UI.Image>().color = UnityEngine.Color.black;
+            rows[i].transform.GetChild(0).GetComponent<Image>().color = Color.black;
             rows[i].GetComponentInChildren<Button>().interactable = false;
             rows[i].transform.GetChild(4).gameObject.SetActive(false);
 
             if(GameController.Instance.CheckCarUnlocked(i))
             {
-                rows[i].transform.GetChild(0).GetComponent<UnityEngine.UI.Image>().color = UnityEngine.Color.white;
+                rows[i].transform.GetChild(0).GetComponent<Image>().color = Color.white;
                 
                 cantBuyButtons[i].gameObject.SetActive(true);
                 int currentRow = i;

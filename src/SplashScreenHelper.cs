@@ -58,7 +58,7 @@ public class SplashScreenHelper : MonoBehaviour
         while (timer < fadeTime)
         {
             timer += Time.deltaTime;
-            canvasGroup.alpha = 1 - (timer / fadeTime * 1);
+            canvasGroup.alpha = 1 - (timer / fadeTime);
 
             yield return new WaitForEndOfFrame();
         }
