@@ -35,15 +35,15 @@ public static class Program
         double previous = 0;
         while (!lines.IsCompleted)
         {
+            double now = clock.Elapsed.TotalSeconds;
+            Engine.Frame((float)(now - previous));
+            previous = now;
             if (lines.TryTake(out string input))
             {
                 if (input == "quit")
                     break;
                 Input(input);
             }
-            double now = clock.Elapsed.TotalSeconds;
-            Engine.Frame((float)(now - previous));
-            previous = now;
             Thread.Sleep((int)(FrameTime * 1000));
         }
         Engine.Quit();
